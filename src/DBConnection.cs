@@ -76,7 +76,7 @@ public class DBConnection
         this.fields = fields;
     }
 
-    public IEnumerator InsertQuery(object[] list)
+    public IEnumerator InsertQuery(params object[] list)
     {
 
         errorDeConexion = false;

@@ -1,0 +1,1 @@
+public enum EnemyType {prd, pan, pri};
