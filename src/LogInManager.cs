@@ -109,6 +109,7 @@ public class LogInManager : MonoBehaviour {
 	{
 		nombre = name;
 		score = 0;
+		facebookId = "sinFace";
 		nombreFbPerfil.text = nombre;
 		scoreFbPerfil.text = "0 votos";
 		yield return StartCoroutine(db.InsertQuery("#NOT",name,0,deviceId,"sinFace"));
@@ -128,6 +129,7 @@ public class LogInManager : MonoBehaviour {
 		nombre = name;
 		score = 0;
 		this.fotoPerfil = fotoPerfil;
+		this.facebookId = facebookId;
 		
 		yield return StartCoroutine(checarRegistroFB(facebookId));
 
@@ -170,7 +172,8 @@ public class LogInManager : MonoBehaviour {
 		//Carga el score al deviceID
 		yield return StartCoroutine(db.UpdateQuery(new object[] {"#NOT",nombre,score,deviceId,facebookId},"deviceId",deviceId));
 		//Carga el score al  facebookID en caso de que el usuario sea de fb
-		yield return StartCoroutine(db.UpdateQuery(new object[] {"#NOT",nombre,score,deviceId,facebookId},"facebookId",facebookId));
+		if(facebookId != "sinFace")
+			yield return StartCoroutine(db.UpdateQuery(new object[] {"#NOT",nombre,score,deviceId,facebookId},"facebookId",facebookId));
 
 		if(!db.errorDeConexion){
 			Debug.Log("Score eegistrado con exito");
@@ -189,7 +192,7 @@ public class LogInManager : MonoBehaviour {
 		db.SetTable("usuarios", new string [] {"id", "nombre", "puntuacion","deviceId","facebookId"});
 		yield return StartCoroutine(db.SelectAll());
 		errorDeConexion = db.errorDeConexion;
-
+		scoresGeneralTop = scoresGeneral = scoresGeneralBot = string.Empty;
 
 		int lugar=1;
 		bool found = false;

@@ -361,6 +361,9 @@ public class NormalGuy : MonoBehaviour {
 				audioPlayer.PlayOneShot(impactGoodGuySound);
 			}
 		}
+		if(tipoVoto == TipoVoto.bueno){
+			gp.goodGuyBeaten();
+		}
 		// A pri voter survives its first hit by losing the head and speeding up by 1.5x; the
 		// second hit kills it.
 		if(enemyType != EnemyType.pri || !copete){

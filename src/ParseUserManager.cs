@@ -86,7 +86,7 @@ public class ParseUserManager : MonoBehaviour {
 			FB.Init(OnInitComplete, OnUnityHide);
 		}else{
 			Debug.Log("No está en el canvas de FB");
-			LogInOnWeb();
+			BuscaPorDeviceId();
 		}
 
 
@@ -115,7 +115,7 @@ public class ParseUserManager : MonoBehaviour {
 			Debug.Log("Sí está logueado, hace logIn con Parse Facebook");
 
 			FB.API ("me?fields=name,email", HttpMethod.GET, getFacebookUserNameAndEmail);
-			LogInConParseFacebook(FB.UserId,FB.AccessToken,FB.AccessTokenExpiresAt);
+			BuscaPorDeviceId();
 		}
 
 	}
@@ -124,7 +124,7 @@ public class ParseUserManager : MonoBehaviour {
 		if(FB.IsLoggedIn){
 			Debug.Log("AuthCallBack()->Ya se logueó->Hace logIn on Parse Facecbook");
 			FB.API ("me?fields=name,email", HttpMethod.GET, getFacebookUserNameAndEmail);
-			LogInConParseFacebook(FB.UserId,FB.AccessToken,FB.AccessTokenExpiresAt);
+			BuscaPorDeviceId();
 		}else{
 			Debug.Log("User cancelled login");
       idleCanvas.enabled = false;
