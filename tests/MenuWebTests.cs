@@ -31,6 +31,12 @@ public class MenuWebTests : Juego
 		return string.Join("|", C<LogInManager>("LogInManager").ScoreContainers.Take(n).Select(c => string.Join(" ", Enumerable.Range(0, 3).Select(k => c.transform.GetChild(k).GetComponent<Text>().text))));
 	}
 
+	public MenuWebTests()
+	{
+		Environment.SetEnvironmentVariable("FB_USER_NAME", "Ana Face");
+		Environment.SetEnvironmentVariable("FB_USER_EMAIL", "ana@correo");
+	}
+
 	[Fact]
 	public void MenuWebMuestraUnLienzoYAbreElJuego()
 	{
@@ -160,5 +166,68 @@ public class MenuWebTests : Juego
 		Db(d => d.enviarCorreo("ana@correo", "Hola", "Un mensaje"));
 		Console.SetOut(consola);
 		Assert.Contains("to: ana@correo | subject: Hola | Un mensaje", salida.ToString());
+	}
+
+	[Fact]
+	public void EnFacebookEntraMuestraPerfilRegistraConFotoYSale()
+	{
+		Environment.SetEnvironmentVariable("FB_USER_ID", "fb-ana");
+		Environment.SetEnvironmentVariable("DEVICE_ID", "d-fb");
+		H("load MainMenu");
+		H("set MainMenuManager MainMenuManager.onFacebookCanvas true");
+		var perfil = C<ChangeUserProfileInfo>("UserProfile");
+		Assert.True(Hasta(() => C<LogInManager>("LogInManager").hayRegistro, 60));
+		Assert.Equal("Ana Face", C<Text>("UserProfile/Info").text);
+		Assert.Same(perfil.FBSprites[1], C<Image>("UserProfile/FBButton").sprite);
+		Assert.Same(FacebookLogin.fbimage, C<Image>("UserProfile/Foto").sprite.texture);
+		Assert.Equal("Ana Face^0^d-fb^fb-ana", Db(d => d.SelectRow("facebookId", "fb-ana")).queryResult);
+		Assert.False(Db(d => d.DownloadImageDontWrite("d-fb.png.png", false)).errorDeConexion);
+
+		H("click UserProfile ChangeUserProfileInfo.ChangeLogStatus");
+		Assert.False(FB.IsLoggedIn);
+		Assert.Equal("Usuario no registrado", C<Text>("UserProfile/Info").text);
+		Assert.Same(perfil.FBSprites[0], C<Image>("UserProfile/FBButton").sprite);
+		Assert.Same(perfil.FBDefaultPhoto, C<Image>("UserProfile/Foto").sprite);
+	}
+
+	[Fact]
+	public void EnFacebookRechazaElSegundoClicYRegistraUnaVezPorCuenta()
+	{
+		Environment.SetEnvironmentVariable("DEVICE_ID", "d-fb1");
+		H("load MainMenu");
+		H("set MainMenuManager MainMenuManager.onFacebookCanvas true");
+		H("wait 0.2");
+		var perfil = C<ChangeUserProfileInfo>("UserProfile");
+		Assert.False(FB.IsLoggedIn);
+		Assert.Same(perfil.FBSprites[0], C<Image>("UserProfile/FBButton").sprite);
+		Environment.SetEnvironmentVariable("FB_USER_ID", "fb-dos");
+		perfil.ChangeLogStatus();
+		perfil.ChangeLogStatus();
+		Assert.True(Hasta(() => C<LogInManager>("LogInManager").hayRegistro, 60));
+		H("wait 0.5");
+		Assert.Equal("Ana Face^0^d-fb1^fb-dos", Db(d => d.SelectRow("facebookId", "fb-dos")).queryResult);
+
+		EngineHost.Reset();
+		Environment.SetEnvironmentVariable("DEVICE_ID", "d-fb2");
+		H("load MainMenu");
+		H("set MainMenuManager MainMenuManager.onFacebookCanvas true");
+		Assert.True(Hasta(() => C<Text>("UserProfile/Info").text == "Ana Face", 60));
+		Assert.Equal("ana@correo", FacebookLogin.fbemail);
+		H("click MainMenuManager MainMenuManager.swapScene 0");
+		Assert.True(Hasta(() => Visible() == "perfilCAnvas", 60));
+		Assert.True(C<LogInManager>("LogInManager").checarScore(7));
+		Assert.True(Hasta(() => Db(d => d.SelectRow("facebookId", "fb-dos")).queryResult == "Ana Face^7^d-fb2^fb-dos", 10));
+	}
+
+	[Fact]
+	public void FueraDeFacebookElBotonAbreLaPaginaDeLaApp()
+	{
+		Environment.SetEnvironmentVariable("FB_USER_ID", "fb-fuera");
+		H("load MainMenu");
+		H("wait 0.2");
+		H("click UserProfile ChangeUserProfileInfo.ChangeLogStatus");
+		H("wait 0.2");
+		Assert.False(FB.IsLoggedIn);
+		Assert.Contains(EngineHost.calls, c => c.StartsWith("OpenURL https://apps.facebook.com/"));
 	}
 }
