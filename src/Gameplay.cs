@@ -118,10 +118,11 @@ public class Gameplay : MonoBehaviour {
 			
 			// Moves one vote per frame from the total into the displayed counter, so the final
 			// count animates at frame rate.
-			tempBuenos += 1 ;
-			votosBuenosTotales -= 1;
+			if(votosBuenosTotales > 0){
+				tempBuenos += 1 ;
+				votosBuenosTotales -= 1;
+			}
 			
-			// An end with zero good votes still counts once and shows 1 before stopping.
 			if(votosBuenosTotales <= 0)
 			{
 				Debug.Log("Termino de contar " + votosBuenosTotales + " temp "+ tempBuenos);
