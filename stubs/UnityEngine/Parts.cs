@@ -16,12 +16,11 @@ namespace UnityEngine
 		public const float fixedDeltaTime = 0.02f;
 	}
 
-	public enum KeyCode { None, A, B, Escape }
+	public enum KeyCode { A, B, Escape }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position, deltaPosition;
 		public float deltaTime;
 		public TouchPhase phase;
@@ -140,7 +139,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Write(message + "", "", LogType.Log); }
-		public static void LogError(object message) { Write(message + "", "", LogType.Error); }
 		public static void LogException(Exception e) { Write(e.GetType().Name + ": " + e.Message, e.StackTrace, LogType.Exception); }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 
@@ -206,7 +204,7 @@ namespace UnityEngine
 		public int width, height;
 	}
 
-	public enum TextureFormat { RGB24, ARGB32 }
+	public enum TextureFormat { RGB24 }
 
 	public class Texture2D : Texture
 	{
@@ -274,14 +272,13 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public bool useGravity = true;
-		public float mass = 1;
-		public void AddForce(Vector3 force) { velocity += force / mass * Time.fixedDeltaTime; }
+		public void AddForce(Vector3 force) { velocity += force * Time.fixedDeltaTime; }
 	}
 
-	public class Collider : Component
+	public abstract class Collider : Component
 	{
 		public bool enabled = true;
-		internal virtual Box Bounds() { return new Box(transform.position, transform.position); }
+		internal abstract Box Bounds();
 	}
 
 	public class BoxCollider : Collider
@@ -356,5 +353,5 @@ namespace UnityEngine
 		public RangeAttribute(float min, float max) { }
 	}
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Normal, Bold }
 }
