@@ -57,6 +57,15 @@ public abstract class Juego : IDisposable
 	// A typed command of the host.
 	protected static string H(string linea) { return Consola.Ejecutar(linea); }
 
+	// The mobile menu's Facebook button, as a person starts a Facebook session.
+	protected static void EnFacebook()
+	{
+		H("load mobileMainMenu");
+		H("wait 0.05");
+		H("click MobileMainMenuManager MobileMainMenuManager.StartWithFacebook");
+		H("wait 0.05");
+	}
+
 	protected static T C<T>(string ruta) { return GameObject.Find(ruta).GetComponent<T>(); }
 
 	// Runs frames until the condition holds, for at most that much game time.

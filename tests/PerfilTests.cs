@@ -50,9 +50,7 @@ public class PerfilTests : Juego
 	{
 		Environment.SetEnvironmentVariable("FB_USER_ID", "45");
 		Environment.SetEnvironmentVariable("FB_USER_NAME", "Luz");
-		H("load mobileMainMenu");
-		H("wait 0.05");
-		H("click MobileMainMenuManager MobileMainMenuManager.StartWithFacebook");
+		EnFacebook();
 		Assert.True(Hasta(() => Application.loadedLevelName == "Perfil", 30));
 		H("wait 0.05");
 		var info = C<UserInfo>("UserInfo");

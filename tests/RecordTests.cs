@@ -61,9 +61,7 @@ public class RecordTests : Juego
 	{
 		Environment.SetEnvironmentVariable("FB_USER_ID", "46");
 		Environment.SetEnvironmentVariable("FB_USER_NAME", "Luz");
-		H("load mobileMainMenu");
-		H("wait 0.05");
-		H("click MobileMainMenuManager MobileMainMenuManager.StartWithFacebook");
+		EnFacebook();
 		Assert.True(Hasta(() => Application.loadedLevelName == "Perfil", 30));
 		OnGameParseManager pm = Juega();
 		Assert.True(pm.shareButton.activeSelf);

@@ -8,14 +8,6 @@ public class SesionTests : Juego
 {
 	static ParseUser Usuario(string dispositivo) { return ParseUser.Query.WhereEqualTo("deviceId", dispositivo).FirstAsync().Result; }
 
-	static void EnFacebook()
-	{
-		H("load mobileMainMenu");
-		H("wait 0.05");
-		H("click MobileMainMenuManager MobileMainMenuManager.StartWithFacebook");
-		H("wait 0.05");
-	}
-
 	[Fact]
 	public void RegistraUnNombreYAbrePerfil()
 	{
