@@ -190,6 +190,8 @@ public class DBConnection
     public IEnumerator UpdateQuery(object[] list, string col, object colVal, string col2, object colVal2)
     {
 
+        errorDeConexion = false;
+
         Debug.Log("Database with users");
         string post_url = updateURL + "host=" + WWW.EscapeURL(host) + "&database=" + WWW.EscapeURL(database) + "&user=" + WWW.EscapeURL(user) + "&password=" + WWW.EscapeURL(password) + "&table=" + WWW.EscapeURL(table) + "&col=" + WWW.EscapeURL(col) + "&colVal=" + WWW.EscapeURL(colVal.ToString()) + "&col2=" + WWW.EscapeURL(col2) + "&colVal2=" + WWW.EscapeURL(colVal2.ToString()) + "&hash=" + WWW.EscapeURL(hash);
 
@@ -233,6 +235,7 @@ public class DBConnection
         {
             Debug.Log("No se pudo descargar la trivia: " + RedactURL(post_url));
             Debug.Log("Error" + hs_get.error);
+            errorDeConexion = true;
         }
         else
         {
@@ -242,6 +245,8 @@ public class DBConnection
 
     public IEnumerator DeleteRowQuery(string col, object colVal)
     {
+
+        errorDeConexion = false;
 
         Debug.Log("Database with users");
         string post_url = deleteURL + "host=" + WWW.EscapeURL(host) + "&database=" + WWW.EscapeURL(database) + "&user=" + WWW.EscapeURL(user) + "&password=" + WWW.EscapeURL(password) + "&table=" + WWW.EscapeURL(table) + "&col=" + WWW.EscapeURL(col) + "&colVal=" + WWW.EscapeURL(colVal.ToString()) + "&col2=" + WWW.EscapeURL("NULL") + "&colVal2=" + WWW.EscapeURL("NULL") + "&hash=" + WWW.EscapeURL(hash);
@@ -255,6 +260,7 @@ public class DBConnection
         {
             Debug.Log("No se pudo descargar la trivia: " + RedactURL(post_url));
             Debug.Log("Error" + hs_get.error);
+            errorDeConexion = true;
         }
         else
         {
@@ -264,6 +270,8 @@ public class DBConnection
 
     public IEnumerator DeleteRowQuery(string col, object colVal, string col2, object colVal2)
     {
+
+        errorDeConexion = false;
 
         Debug.Log("Database with users");
         string post_url = deleteURL + "host=" + WWW.EscapeURL(host) + "&database=" + WWW.EscapeURL(database) + "&user=" + WWW.EscapeURL(user) + "&password=" + WWW.EscapeURL(password) + "&table=" + WWW.EscapeURL(table) + "&col=" + WWW.EscapeURL(col) + "&colVal=" + WWW.EscapeURL(colVal.ToString()) + "&col2=" + WWW.EscapeURL(col2) + "&colVal2=" + WWW.EscapeURL(colVal2.ToString()) + "&hash=" + WWW.EscapeURL(hash);
@@ -276,6 +284,7 @@ public class DBConnection
         {
             Debug.Log("No se pudo descargar la trivia: " + RedactURL(post_url));
             Debug.Log("Error" + hs_get.error);
+            errorDeConexion = true;
         }
         else
         {
@@ -329,6 +338,8 @@ public class DBConnection
     public IEnumerator SelectRow(string col, object colVal)
     {
 
+        errorDeConexion = false;
+
         queryResult = string.Empty;
 
         string post_url = selectURL + "host=" + WWW.EscapeURL(host) + "&database=" + WWW.EscapeURL(database) + "&user=" + WWW.EscapeURL(user) + "&password=" + WWW.EscapeURL(password) + "&table=" + WWW.EscapeURL(table) + "&col=" + WWW.EscapeURL(col) + "&colVal=" + WWW.EscapeURL(colVal.ToString()) + "&col2=" + WWW.EscapeURL("NULL") + "&colVal2=" + WWW.EscapeURL("NULL") + "&fun=" + WWW.EscapeURL("ROW") + "&hash=" + WWW.EscapeURL(hash);
@@ -356,7 +367,7 @@ public class DBConnection
         {
             Debug.Log("No se pudo descargar " + RedactURL(post_url));
             Debug.Log("Error" + hs_get.error);
-
+            errorDeConexion = true;
         }
         else
         {
@@ -367,6 +378,8 @@ public class DBConnection
 
     public IEnumerator SelectRow(string col, object colVal, string col2, object colVal2)
     {
+
+        errorDeConexion = false;
 
         queryResult = string.Empty;
 
@@ -397,6 +410,7 @@ public class DBConnection
         {
             Debug.Log("No se pudo descargar " + RedactURL(post_url));
             Debug.Log("Error" + hs_get.error);
+            errorDeConexion = true;
         }
         else
         {
@@ -407,6 +421,8 @@ public class DBConnection
 
     public IEnumerator ClearTable()
     {
+
+        errorDeConexion = false;
 
         Debug.Log("Database with users");
         string post_url = clearURL + "host=" + WWW.EscapeURL(host) + "&database=" + WWW.EscapeURL(database) + "&user=" + WWW.EscapeURL(user) + "&password=" + WWW.EscapeURL(password) + "&table=" + WWW.EscapeURL(table) + "&hash=" + WWW.EscapeURL(hash);
@@ -419,6 +435,7 @@ public class DBConnection
         {
             Debug.Log("No se pudo descargar la trivia: " + RedactURL(post_url));
             Debug.Log("Error" + hs_get.error);
+            errorDeConexion = true;
         }
         else
         {
@@ -429,6 +446,8 @@ public class DBConnection
     public IEnumerator UploadFileCo(string localFileName)
     {
 
+        errorDeConexion = false;
+
         WWW localFile = new WWW("file:///" + localFileName);
         yield return localFile;
         if (localFile.error == null)
@@ -438,6 +457,7 @@ public class DBConnection
         else
         {
             Debug.Log("Open file error: " + localFile.error);
+            errorDeConexion = true;
             yield break;
         }
 
@@ -455,6 +475,7 @@ public class DBConnection
         else
         {
             Debug.Log("Error during upload: " + upload.error);
+            errorDeConexion = true;
         }
     }
 
@@ -468,10 +489,13 @@ public class DBConnection
         var w = new WWW(sendEmailURL, form);
 
         yield return w;
+        errorDeConexion = w.error != null;
     }
 
     public IEnumerator UploadImageCo(string localFileName, Texture2D imagen, string uploadURL)
     {
+
+        errorDeConexion = false;
 
         WWWForm postForm = new WWWForm();
         postForm.AddBinaryData("uploadFile", imagen.EncodeToPNG(), localFileName + ".png", "image/png");
@@ -485,6 +509,7 @@ public class DBConnection
         else
         {
             Debug.Log("Error during upload: " + upload.error);
+            errorDeConexion = true;
         }
     }
 
@@ -500,8 +525,12 @@ public class DBConnection
             {
                 url = "file://" + url;
             }
+            else
+            {
+                url = "http://images.example/app/img/" + url;
+            }
 
-            var hs_get = new WWW("http://images.example/app/img/" + url);
+            var hs_get = new WWW(url);
                         
             yield return hs_get;
 
