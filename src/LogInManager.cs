@@ -92,6 +92,7 @@ public class LogInManager : MonoBehaviour {
 						if(FBid == fila.Split('^')[4])
 						{
 							hayRegistro=true;
+							userId = int.Parse(fila.Split('^')[0]);
 							score = int.Parse(fila.Split('^')[2]);
 						}
 					}
@@ -118,6 +119,7 @@ public class LogInManager : MonoBehaviour {
 
 		if(!errorDeConexion){
 			Debug.Log("Registrado con exito");
+			yield return StartCoroutine(checarRegistro()); //Rescata el id de la fila nueva
 			hayRegistro = true;
 		}else{
 			Debug.Log("Error de conexion no se pudo registrar");
@@ -143,6 +145,7 @@ public class LogInManager : MonoBehaviour {
 			errorDeConexion = db.errorDeConexion;
 
 			if(!errorDeConexion){
+				yield return StartCoroutine(checarRegistroFB(facebookId)); //Rescata el id de la fila nueva
 				hayRegistro = true;
 				Debug.Log("Registrado con exito");
 			}else{
