@@ -68,8 +68,7 @@ public class FacebookLogin : MonoBehaviour {
 			
 			GameObject.Find("MainMenuManager").GetComponent<MainMenuManager>().swapScene(2);
 
-			// Registration inside this coroutine reads fbname, which is still empty if the name
-			// request has not answered by the time the picture arrives.
+			// Registration inside this coroutine waits for the name request to fill fbname and fbid.
 			StartCoroutine(get_facebook_image());
 
 		} else {
@@ -167,8 +166,10 @@ public class FacebookLogin : MonoBehaviour {
 
 		User.ChangeUserPicture(fbimage);
 
-		// Registration starts only after the picture has loaded, so it always receives a non-null
-		// texture.
+		// Registration starts only after the picture has loaded and the name has answered, so it
+		// always receives a non-null texture, the name and the id.
+		while(fbid == string.Empty)
+			yield return null;
 		StartCoroutine(GameObject.Find("LogInManager").GetComponent<LogInManager>().registrarUsuarioPorFacebook(fbname, fbimage, fbid));
 
 

@@ -365,17 +365,17 @@ public class ParseUserManager : MonoBehaviour {
 			playOnFbCanvas.enabled = true;
 		}
 
-		//ACTIVA LOGIN CON FACEBOOK
+		//ACTIVA LOGIN CON FACEBOOK (cuando ya llegó el nombre de FB)
 		if(activaLogInConParseFacebook){
-			if(facebookCanvasObject.onFacebookCanvas){
+			if(facebookCanvasObject.onFacebookCanvas && fb_name != null){
 				LogInConParseFacebook(FB.UserId,FB.AccessToken,FB.AccessTokenExpiresAt);
 				activaLogInConParseFacebook = false;
 			}
 		}
 
-		//ACTIVA LINK CON FACEBOOK
+		//ACTIVA LINK CON FACEBOOK (cuando ya llegó el nombre de FB)
 		if(activaLinkConParseFacebook){
-			if(facebookCanvasObject.onFacebookCanvas){
+			if(facebookCanvasObject.onFacebookCanvas && fb_name != null){
 				LinkConParseFacebook();
 				activaLinkConParseFacebook = false;
 			}
