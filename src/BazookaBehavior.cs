@@ -32,8 +32,8 @@ public class BazookaBehavior : MonoBehaviour {
 	void FixedUpdate()
 	{
 
-		// Aims at a point measured from the world origin.
-		transform.LookAt( rayFromCameraToWorld.direction * distanceOfPointToView );
+		// Aims at the point of the crosshair ray at that distance from the camera.
+		transform.LookAt( rayFromCameraToWorld.origin + rayFromCameraToWorld.direction * distanceOfPointToView );
 
 	}
 }

@@ -98,6 +98,7 @@ public class BazookaShoot : MonoBehaviour {
 				tomatesRojos[currentTomatoIndex].fillAmount = 1;
 				bulletsCounter = 5;
 				timeReloadCounter = 0; 
+				timeReloadBulletCounter = 0;
 				enabledShoots = true;
 			}
 		}

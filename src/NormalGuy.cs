@@ -226,9 +226,10 @@ public class NormalGuy : MonoBehaviour {
 							audioPlayer.PlayOneShot(badVoteSound);
 						}
 					}
-					// The box is freed once the vote is done so that another good voter can claim
-					// it.
-					urnaObjetivoScript.disponible = true;
+					// A good voter frees the box it claimed once the vote is done so that another
+					// good voter can claim it; a bad voter never claims one.
+					if(tipoVoto == TipoVoto.bueno)
+						urnaObjetivoScript.disponible = true;
 					estado = EstadoEnemigo.huir;
 					salidas = GameObject.FindGameObjectsWithTag("salida");
 					navMesh.destination = obtenerSalidaMasCercana(salidas);
@@ -259,6 +260,7 @@ public class NormalGuy : MonoBehaviour {
 			}
 			if(urnaNueva != new Vector3(0,0,0)){
 				navMesh.destination = urnaNueva;
+				contador = 0; //Si la encuentra ocupada al llegar, busca de nuevo
 				estado = EstadoEnemigo.inicial;
 				navMesh.speed = speed;
 				anim.SetFloat(speedHash, speed);
@@ -377,7 +379,8 @@ public class NormalGuy : MonoBehaviour {
 			}
 			speed = 0;
 			navMesh.Stop();
-			urnaObjetivoScript.disponible = true;
+			if(tipoVoto == TipoVoto.bueno)
+				urnaObjetivoScript.disponible = true;
 		
 			anim.SetTrigger(dieHash);
 			badIndicatorImage.enabled = false;

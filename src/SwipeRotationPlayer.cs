@@ -15,8 +15,11 @@ public class SwipeRotationPlayer : TouchLogicV2 {
         t = Input.GetTouch(0);
 
         //Se hicieron operaciones para que el movimiento del mouse y la rotación sean parejo en todos los dispositivos
-        pitch -= t.deltaPosition.y * rotateSpeed * (Time.deltaTime/t.deltaTime);
-        yaw += t.deltaPosition.x * rotateSpeed * (Time.deltaTime/t.deltaTime);
+        float frameVelocity = Time.deltaTime/t.deltaTime;
+        if (float.IsNaN (frameVelocity) || float.IsInfinity(frameVelocity))
+            frameVelocity = 1;
+        pitch -= t.deltaPosition.y * rotateSpeed * frameVelocity;
+        yaw += t.deltaPosition.x * rotateSpeed * frameVelocity;
 
         pitch = Mathf.Clamp(pitch,-40,40);
         yaw = Mathf.Clamp(yaw,-60,60);
