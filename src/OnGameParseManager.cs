@@ -12,7 +12,7 @@ public class OnGameParseManager : MonoBehaviour {
 	public Button salirButton, reanudarButton;
 	public Text leyendText, onShareText, userNameText, scoreText;
 
-	bool activaBotonesNormales;
+	bool activaBotonesNormales, falloGuardarScore;
 
 	int oldScore;
 	string userName;
@@ -121,6 +121,11 @@ public class OnGameParseManager : MonoBehaviour {
 			reanudarButton.enabled=true;
 		}
 
+		if(falloGuardarScore){
+			leyendText.text = "Algo falló =/";
+			salirButton.enabled=true;
+			reanudarButton.enabled=true;
+		}
 
 		if(activaFadeOut)
 		{
@@ -159,7 +164,7 @@ public class OnGameParseManager : MonoBehaviour {
 				ParseUser.CurrentUser["score"]=newScore;
 				ParseUser.CurrentUser.SaveAsync().ContinueWith(t=>{
 					if(t.IsCanceled || t.IsFaulted)
-						leyendText.text = "Algo falló =/";
+						falloGuardarScore=true;
 					else
 						activaBotonesNormales=true;
 				});

@@ -96,6 +96,7 @@ public class UserInfo : MonoBehaviour {
 	IEnumerator PutFbImage() {
 		WWW image = new WWW(PlayerPrefs.GetString("userPicture"));
 		yield return image; // espera a que sea cargada la imagen
+		if (image.error != null) yield break; // sin imagen se queda la foto por defecto
 		// The texture size passed here is replaced by LoadImageIntoTexture with the size of the
 		// downloaded image.
 		fb_image_text = new Texture2D(512, 512, TextureFormat.RGB24, false); // convierte la imagen del usuario de facebook en una textura
@@ -171,8 +172,8 @@ public class UserInfo : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The invite dialog answer is JSON; a "cancelled" key or a "request" key each shows its own
-	/// message and restarts the fade.
+	/// The invite dialog answer is JSON; a "cancelled" key (or an answer that is not JSON) or a
+	/// "request" key each shows its own message and restarts the fade.
 	/// </summary>
 	private void appRequestCallback(FBResult result) { // cuando se cierra el recuadro de invitar amigos se toman los resultados para ver si es necesario realizar el FadeOut
 			if (result != null) {
@@ -180,7 +181,7 @@ public class UserInfo : MonoBehaviour {
 					Json.Deserialize(result.Text) as Dictionary<string, object>;
 				
 				object obj= 0;
-				if (responseObject.TryGetValue ("cancelled", out obj))
+				if (responseObject == null || responseObject.TryGetValue ("cancelled", out obj))
 			{	
 					Debug.Log ("Cancelado");
 					generalPurposeText.text = "No se enviaron las invitaciones.";
