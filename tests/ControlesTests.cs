@@ -31,6 +31,10 @@ public class ControlesTests : Juego
 		H("wait 0.02");
 		Assert.Equal(330, camara.eulerAngles.y, 1);
 		Assert.Equal(320, jugador.eulerAngles.y, 1);
+		Input.AddTouch(new Touch { position = new Vector2(900, 300), deltaPosition = new Vector2(-100, 0), phase = TouchPhase.Moved });
+		H("wait 0.02");
+		Assert.Equal(40, jugador.eulerAngles.x, 1);
+		Assert.Equal(310, jugador.eulerAngles.y, 1);
 	}
 
 	[Fact]

@@ -27,6 +27,7 @@ public class DisparosTests : Juego
 		var bazooka = C<BazookaShoot>("Bazooka");
 		H("click Bazooka BazookaShoot.Shoot");
 		Assert.Same(bazooka.shootSourceAudio, bazooka.shootAudio.lastPlayed);
+		Assert.Equal(0, bazooka.transform.eulerAngles.x, 2);
 		Assert.Equal(new Vector3(0, 2, -10), Hay("Tomate").transform.position);
 		Assert.Equal(new Vector3(0, 0, 100), Hay("Tomate").GetComponent<Rigidbody>().velocity);
 		Assert.True(Hasta(() => Muerto(v), 1));

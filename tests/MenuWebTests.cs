@@ -75,6 +75,7 @@ public class MenuWebTests : Juego
 	[Fact]
 	public void RegistraUnNombreYAlVolverAbrePerfil()
 	{
+		Db(d => d.ClearTable());
 		Environment.SetEnvironmentVariable("DEVICE_ID", "disp-ana");
 		H("load MainMenu");
 		H("wait 0.5");
@@ -82,6 +83,8 @@ public class MenuWebTests : Juego
 		H("click LogInManager LogInManager.startRegistrarUsuario TeclearNombreCanvas/InputField/Text");
 		Assert.True(Hasta(() => C<LogInManager>("LogInManager").hayRegistro, 60));
 		Assert.Equal("0 votos", C<Text>("perfilCAnvas/Score").text);
+		C<LogInManager>("LogInManager").startDownloadingScores();
+		Assert.True(Hasta(() => Lugares(2) == "  |#1 Ana 0", 60));
 		Assert.Equal("Ana^0^disp-ana^sinFace", Db(d => d.SelectRow("deviceId", "disp-ana")).queryResult);
 		Assert.True(C<LogInManager>("LogInManager").checarScore(5));
 		Assert.True(Hasta(() => Db(d => d.SelectRow("deviceId", "disp-ana")).queryResult == "Ana^5^disp-ana^sinFace", 10));
@@ -134,6 +137,8 @@ public class MenuWebTests : Juego
 			Assert.False(login.hayRegistro);
 			Assert.Equal("TeclearNombreCanvas", Visible());
 			Assert.Equal("  ", Lugares(1));
+			foreach (Func<DBConnection, IEnumerator> f in new Func<DBConnection, IEnumerator>[] { d => d.SelectRow("deviceId", "x"), d => d.UpdateQuery(new object[] { "A", 1, "x", "y" }, "deviceId", "x", "facebookId", "y"), d => d.DeleteRowQuery("deviceId", "x"), d => d.ClearTable() })
+				Assert.True(Db(f).errorDeConexion);
 		}
 		finally { IniciaServidor(puerto); }
 	}
@@ -153,6 +158,7 @@ public class MenuWebTests : Juego
 		string archivo = Path.GetTempFileName().TrimStart('/');
 		File.WriteAllBytes("/" + archivo, new byte[] { 1, 2, 3 });
 		Db(d => d.UploadFileCo(archivo));
+		Assert.Equal(new byte[] { 1, 2, 3 }, Db(d => d.DownloadImageDontWrite("/" + archivo, true)).imagen.EncodeToPNG());
 		File.Delete("/" + archivo);
 		Texture2D imagen = Db(d => d.DownloadImageDontWrite(archivo, false)).imagen;
 		Assert.Equal(new byte[] { 1, 2, 3 }, imagen.EncodeToPNG());
@@ -171,6 +177,7 @@ public class MenuWebTests : Juego
 	[Fact]
 	public void EnFacebookEntraMuestraPerfilRegistraConFotoYSale()
 	{
+		Db(d => d.ClearTable());
 		Environment.SetEnvironmentVariable("FB_USER_ID", "fb-ana");
 		Environment.SetEnvironmentVariable("DEVICE_ID", "d-fb");
 		H("load MainMenu");
@@ -182,6 +189,8 @@ public class MenuWebTests : Juego
 		Assert.Same(FacebookLogin.fbimage, C<Image>("UserProfile/Foto").sprite.texture);
 		Assert.Equal("Ana Face^0^d-fb^fb-ana", Db(d => d.SelectRow("facebookId", "fb-ana")).queryResult);
 		Assert.False(Db(d => d.DownloadImageDontWrite("d-fb.png.png", false)).errorDeConexion);
+		C<LogInManager>("LogInManager").startDownloadingScores();
+		Assert.True(Hasta(() => Lugares(2) == "  |#1 Ana Face 0", 60));
 
 		H("click UserProfile ChangeUserProfileInfo.ChangeLogStatus");
 		Assert.False(FB.IsLoggedIn);

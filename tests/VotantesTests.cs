@@ -72,10 +72,12 @@ public class VotantesTests : Juego
 		urnas[3].disponible = true;
 		H("wait 3.8");
 		Assert.Equal(Estado.buscarOtraUrna, v.estado);
-		H("wait 0.4");
+		Assert.True(Hasta(() => v.estado == Estado.inicial, 0.4f));
 		Assert.Equal(urnas[3].transform.position, v.GetComponent<NavMeshAgent>().destination);
-		Object.Destroy(v.gameObject);
 		urnas[3].disponible = false;
+		Assert.True(Hasta(() => v.estado == Estado.buscarOtraUrna, 10));
+		for (int i = 0; i < 5; i++) { EngineHost.Frame(); Assert.Equal(Estado.buscarOtraUrna, v.estado); }
+		Object.Destroy(v.gameObject);
 		v = Votante("TrajeAzul", 2);
 		H("wait 9.8");
 		Assert.Equal(Estado.buscarOtraUrna, v.estado);
@@ -104,7 +106,7 @@ public class VotantesTests : Juego
 		Assert.Equal(0, C<Image>("Barra1").fillAmount);
 		v = Votante("TrajeAzul", 1);
 		H("wait 1");
-		Assert.Equal(Estado.huir, v.estado);
+		Assert.NotSame(u, v.urnaObjetivoScript);
 		Assert.Equal(0, u.votosBuenos);
 	}
 
