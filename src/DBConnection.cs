@@ -368,6 +368,7 @@ public class DBConnection
             Debug.Log("No se pudo descargar " + RedactURL(post_url));
             Debug.Log("Error" + hs_get.error);
             errorDeConexion = true;
+
         }
         else
         {
