@@ -66,6 +66,15 @@ public abstract class Juego : IDisposable
 		H("wait 0.05");
 	}
 
+	// Luz, with that Facebook id, signs in from the mobile menu and reaches her profile.
+	protected static void LuzEnPerfil(string fbId)
+	{
+		Environment.SetEnvironmentVariable("FB_USER_ID", fbId);
+		Environment.SetEnvironmentVariable("FB_USER_NAME", "Luz");
+		EnFacebook();
+		Assert.True(Hasta(() => Application.loadedLevelName == "Perfil", 30));
+	}
+
 	protected static T C<T>(string ruta) { return GameObject.Find(ruta).GetComponent<T>(); }
 
 	// Runs frames until the condition holds, for at most that much game time.

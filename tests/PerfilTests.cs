@@ -48,10 +48,7 @@ public class PerfilTests : Juego
 	[Fact]
 	public void EnFacebookInvitaAmigosYElMensajeSeDesvanece()
 	{
-		Environment.SetEnvironmentVariable("FB_USER_ID", "45");
-		Environment.SetEnvironmentVariable("FB_USER_NAME", "Luz");
-		EnFacebook();
-		Assert.True(Hasta(() => Application.loadedLevelName == "Perfil", 30));
+		LuzEnPerfil("45");
 		H("wait 0.05");
 		var info = C<UserInfo>("UserInfo");
 		Assert.Equal("Luz", info.userNameText.text);

@@ -13,6 +13,16 @@ public class RecordTests : Juego
 		return C<OnGameParseManager>("ParseManager");
 	}
 
+	// EnemyTest on Facebook for a Parse user whose record is 4.
+	static OnGameParseManager JuegaEnFacebookConRecord4()
+	{
+		new ParseUser { Username = "u1", Password = "x", ["realUserName"] = "Luz", ["score"] = 4 }.SignUpAsync().Wait();
+		H("load EnemyTest");
+		H("set Facebook MyFacebookLogIn.onFacebookCanvas true");
+		H("wait 0.05");
+		return C<OnGameParseManager>("ParseManager");
+	}
+
 	[Fact]
 	public void NuevoRecordSuenaMuestraImagenYSeGuarda()
 	{
@@ -36,11 +46,7 @@ public class RecordTests : Juego
 	[Fact]
 	public void EnFacebookElRecordVaAParseYUnoMenorPierde()
 	{
-		new ParseUser { Username = "u1", Password = "x", ["realUserName"] = "Luz", ["score"] = 4 }.SignUpAsync().Wait();
-		H("load EnemyTest");
-		H("set Facebook MyFacebookLogIn.onFacebookCanvas true");
-		H("wait 0.05");
-		var pm = C<OnGameParseManager>("ParseManager");
+		var pm = JuegaEnFacebookConRecord4();
 		Assert.Equal("Record: 4 votos", pm.scoreText.text);
 		Assert.Equal("Luz", pm.userNameText.text);
 		H("click ParseManager OnGameParseManager.GuardaNewScore 6");
@@ -59,10 +65,7 @@ public class RecordTests : Juego
 	[Fact]
 	public void CompartePidiendoPermisoYDespuesDeUnaVez()
 	{
-		Environment.SetEnvironmentVariable("FB_USER_ID", "46");
-		Environment.SetEnvironmentVariable("FB_USER_NAME", "Luz");
-		EnFacebook();
-		Assert.True(Hasta(() => Application.loadedLevelName == "Perfil", 30));
+		LuzEnPerfil("46");
 		OnGameParseManager pm = Juega();
 		Assert.True(pm.shareButton.activeSelf);
 		// Each log-in signs in the account FB_USER_ID names: the first share asks, the second does not.
@@ -84,11 +87,7 @@ public class RecordTests : Juego
 	[Fact]
 	public void SinSesionDeFacebookNoSeComparte()
 	{
-		new ParseUser { Username = "u1", Password = "x", ["realUserName"] = "Luz", ["score"] = 4 }.SignUpAsync().Wait();
-		H("load EnemyTest");
-		H("set Facebook MyFacebookLogIn.onFacebookCanvas true");
-		H("wait 0.05");
-		var pm = C<OnGameParseManager>("ParseManager");
+		var pm = JuegaEnFacebookConRecord4();
 		H("click ParseManager OnGameParseManager.ChecaPermisoPublish");
 		H("wait 0.05");
 		Assert.Equal("No fue posible compartir tu publicacion", pm.onShareText.text);

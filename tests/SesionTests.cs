@@ -81,10 +81,7 @@ public class SesionTests : Juego
 	{
 		new ParseUser { Username = "tel-5", Password = "x", ["deviceId"] = "tel-5", ["realUserName"] = "Ana", ["score"] = 7 }.SignUpAsync().Wait();
 		Environment.SetEnvironmentVariable("DEVICE_ID", "tel-5");
-		Environment.SetEnvironmentVariable("FB_USER_ID", "43");
-		Environment.SetEnvironmentVariable("FB_USER_NAME", "Luz");
-		EnFacebook();
-		Assert.True(Hasta(() => Application.loadedLevelName == "Perfil", 30));
+		LuzEnPerfil("43");
 		ParseUser u = Usuario("tel-5");
 		Assert.True(ParseFacebookUtils.IsLinked(u));
 		Assert.Equal("Luz", u["realUserName"]);
