@@ -65,7 +65,7 @@ public class ChangeUserProfileInfo : MonoBehaviour
     {
         Debug.Log("ChangeUserProfileInfo [ChangeUserPicture]-------------");
         // Crops the bottom-left 200×200 pixels, so the photo must be at least that size.
-        userPicture = Sprite.Create(photo, new Rect(0, 0, 200, 200), new Vector2(0.5f, 0.5f), 10); ;
+        userPicture = Sprite.Create(photo, new Rect(0, 0, 200, 200), new Vector2(0.5f, 0.5f), 10);
         profilePicture.GetComponent<Image>().sprite = userPicture;
     }
 

@@ -45,9 +45,6 @@ public class FPSCamera : MonoBehaviour {
 		rotX = Mathf.Clamp(rotX, minRotX, maxRotX);
 		rotY = Mathf.Clamp(rotY, minRotY, maxRotY);
 		
-		rotX = Mathf.Clamp(rotX, minRotX, maxRotX);
-		rotY = Mathf.Clamp(rotY, minRotY, maxRotY);
-		
 		// Pitch is negated so pushing the joystick up tilts the view up; there is no roll.
 		transform.localEulerAngles = new Vector3(-rotY, rotX);
     }

@@ -22,7 +22,7 @@ public class GeneralAudioManager : MonoBehaviour {
     void Start()
     {
         muteMusic = false;
-        levelMusic = transform.Find("LevelMusic").GetComponent<AudioSource>(); ;
+        levelMusic = transform.Find("LevelMusic").GetComponent<AudioSource>();
         myAS = GetComponent<AudioSource>();
         generalFXSoundEnabler = true;
     }
