@@ -13,7 +13,7 @@ public class ChangeUserProfileInfo : MonoBehaviour
 	public Sprite[] FBSprites;
 	public Sprite FBDefaultPhoto;
 
-    private FacebookLogin __fb;
+    private FacebookLogin facebookLogin;
 
 
     public bool onLogginProcess;
@@ -46,7 +46,7 @@ public class ChangeUserProfileInfo : MonoBehaviour
     {
         onLogginProcess = false;
         ChangeUserText(UserText);
-        __fb = GameObject.Find("Facebook").GetComponent<FacebookLogin>();
+        facebookLogin = GameObject.Find("Facebook").GetComponent<FacebookLogin>();
         mainMenuManager = GameObject.Find("MainMenuManager").GetComponent<MainMenuManager>();
     }
 
@@ -133,9 +133,9 @@ public class ChangeUserProfileInfo : MonoBehaviour
 
         if (FB.IsLoggedIn)
         {
-            FB.API("me?fields=name", Facebook.HttpMethod.GET, __fb.get_facebook_name);
+            FB.API("me?fields=name", Facebook.HttpMethod.GET, facebookLogin.get_facebook_name);
             PlayerPrefs.SetInt("IsLogged", 1);
-            __fb.StartCoroutine(__fb.get_facebook_image());
+            facebookLogin.StartCoroutine(facebookLogin.get_facebook_image());
         }
     }
     

@@ -302,12 +302,12 @@ public class NormalGuy : MonoBehaviour {
 		float distMin = 1000000000;
 		float distNueva = 0;
 		Vector3 posicionDevuelta = new Vector3(0,0,0);
-		foreach (GameObject var in ur) {
-			distNueva = Vector3.Distance(transform.position, var.transform.position);
+		foreach (GameObject urna in ur) {
+			distNueva = Vector3.Distance(transform.position, urna.transform.position);
 			if(distNueva < distMin){
 				distMin = distNueva;
-				posicionDevuelta = var.transform.position;
-				urnaObjetivoScript = var.GetComponent<Urna>();
+				posicionDevuelta = urna.transform.position;
+				urnaObjetivoScript = urna.GetComponent<Urna>();
 			}
         }
 		return posicionDevuelta;
@@ -321,13 +321,13 @@ public class NormalGuy : MonoBehaviour {
 		float distMin = 1000000000;
 		float distNueva = 0;
 		Vector3 posicionDevuelta = new Vector3(0,0,0);
-		foreach (GameObject var in ur) {
-			distNueva = Vector3.Distance(transform.position, var.transform.position);
-			if(var.GetComponent<Urna>().disponible ){
+		foreach (GameObject urna in ur) {
+			distNueva = Vector3.Distance(transform.position, urna.transform.position);
+			if(urna.GetComponent<Urna>().disponible ){
 				if(distNueva < distMin){
 					distMin = distNueva;
-					posicionDevuelta = var.transform.position;
-					urnaObjetivoScript = var.GetComponent<Urna>();
+					posicionDevuelta = urna.transform.position;
+					urnaObjetivoScript = urna.GetComponent<Urna>();
 				}
 			}
         }
@@ -341,11 +341,11 @@ public class NormalGuy : MonoBehaviour {
 		float distMin = 1000000000;
 		float distNueva = 0;
 		Vector3 posicionDevuelta = new Vector3(0,0,0);
-		foreach (GameObject var in sal) {
-			distNueva = Vector3.Distance(transform.position, var.transform.position);
+		foreach (GameObject salida in sal) {
+			distNueva = Vector3.Distance(transform.position, salida.transform.position);
 			if(distNueva < distMin){
 				distMin = distNueva;
-				posicionDevuelta = var.transform.position;
+				posicionDevuelta = salida.transform.position;
 			}
         }
 		return posicionDevuelta;
