@@ -277,9 +277,9 @@ public class Gameplay : MonoBehaviour {
         //Chequeamos si los votos malos son los más altos para terminar el juego
         if (votosMalosTotales >= votosMalosPermitidosReales && statusviewer == true)
         {
-            // The end test also requires each of the first four boxes to hold at least 3 bad
-            // votes, so it assumes four boxes and a limit of 3.
-            if(urnasObjects[0].GetComponent<Urna>().votosMalos >= 3 && urnasObjects[1].GetComponent<Urna>().votosMalos >= 3 && urnasObjects[2].GetComponent<Urna>().votosMalos >= 3 && urnasObjects[3].GetComponent<Urna>().votosMalos >= 3)
+            // The end test also requires each of the first four boxes to hold the allowed bad
+            // votes, so it assumes four boxes.
+            if(urnasObjects[0].GetComponent<Urna>().votosMalos >= votosMalosPermitidosPorUrna && urnasObjects[1].GetComponent<Urna>().votosMalos >= votosMalosPermitidosPorUrna && urnasObjects[2].GetComponent<Urna>().votosMalos >= votosMalosPermitidosPorUrna && urnasObjects[3].GetComponent<Urna>().votosMalos >= votosMalosPermitidosPorUrna)
             {
                 //Guardamos el nuevo score en Parse
                 pM.GuardaNewScore(votosBuenosTotales);

@@ -171,7 +171,7 @@ public class NormalGuy : MonoBehaviour {
 			if(tipoVoto == TipoVoto.bueno){
 				// Good voters must get within 2 units of the box, bad voters within 4. If the
 				// target no longer carries the "urna" tag, the voter heads for an exit instead.
-				if(Vector3.Distance(transform.position, navMesh.destination) <= 2 && urnaObjetivoScript!= null){
+				if(Vector3.Distance(transform.position, navMesh.destination) <= distMaxVotBueno && urnaObjetivoScript!= null){
 					if(urnaObjetivoScript.transform.tag == "urna"){
 						navMesh.speed = 0;
 						anim.SetFloat(speedHash, 0);
@@ -183,7 +183,7 @@ public class NormalGuy : MonoBehaviour {
 					}
 				}
 			}else{
-				if(Vector3.Distance(transform.position, navMesh.destination) <= 4 && urnaObjetivoScript!= null){
+				if(Vector3.Distance(transform.position, navMesh.destination) <= distMaxVotMalo && urnaObjetivoScript!= null){
 					if(urnaObjetivoScript.transform.tag == "urna"){
 						navMesh.speed = 0;
 						anim.SetFloat(speedHash, 0);
