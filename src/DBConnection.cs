@@ -108,7 +108,7 @@ public class DBConnection
             }
             else
             {
-                post_url += "&field" + i + "=" + WWW.EscapeURL(o.ToString());
+                post_url += "&field" + i + "=" + WWW.EscapeURL(o);
             }
             i++;
         }
@@ -164,7 +164,7 @@ public class DBConnection
             }
             else
             {
-                post_url += "&field" + i + "=" + WWW.EscapeURL(o.ToString());
+                post_url += "&field" + i + "=" + WWW.EscapeURL(o);
             }
             i++;
         }
@@ -221,7 +221,7 @@ public class DBConnection
             }
             else
             {
-                post_url += "&field" + i + "=" + WWW.EscapeURL(o.ToString());
+                post_url += "&field" + i + "=" + WWW.EscapeURL(o);
             }
             i++;
         }
@@ -311,7 +311,7 @@ public class DBConnection
             }
             else
             {
-                post_url += "&val" + i + "=" + WWW.EscapeURL(o.ToString());
+                post_url += "&val" + i + "=" + WWW.EscapeURL(o);
             }
             i++;
         }
@@ -355,7 +355,7 @@ public class DBConnection
             }
             else
             {
-                post_url += "&val" + i + "=" + WWW.EscapeURL(o.ToString());
+                post_url += "&val" + i + "=" + WWW.EscapeURL(o);
             }
             i++;
         }
@@ -397,7 +397,7 @@ public class DBConnection
             }
             else
             {
-                post_url += "&val" + i + "=" + WWW.EscapeURL(o.ToString());
+                post_url += "&val" + i + "=" + WWW.EscapeURL(o);
             }
             i++;
         }

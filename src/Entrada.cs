@@ -6,7 +6,6 @@ public class Entrada : MonoBehaviour {
 	public bool spawnEnabled=true;
 	private int vel=6;
 	private Gameplay gpi;
-	private GameObject temp;
 	private NormalGuy votanteScript;
 	private int nivel;
 	private float freqDeAparicion;
@@ -26,7 +25,7 @@ public class Entrada : MonoBehaviour {
 				contador=0;
 				calcularDificultad();
 				
-				temp=Instantiate(votante,transform.position,Quaternion.identity) as GameObject;
+				Instantiate(votante,transform.position,Quaternion.identity);
 			}
 		}	
 	}

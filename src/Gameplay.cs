@@ -214,7 +214,7 @@ public class Gameplay : MonoBehaviour {
 			
 			// The bar empties as bad votes grow: with 3 allowed, 1 bad vote leaves it at 2/3 full.
 			// It goes negative past the limit.
-			urnasImages[i].fillAmount = 1 - (( (float) tempUrna.votosMalos) / ( (float) votosMalosPermitidosPorUrna ) ) ;
+			urnasImages[i].fillAmount = 1 - (( (float) tempUrna.votosMalos) / votosMalosPermitidosPorUrna ) ;
 			
 			//Contador general
 			votosBuenosTotales += tempUrna.votosBuenos;

@@ -276,8 +276,8 @@ public class OnGameParseManager : MonoBehaviour {
 				if(permisos.Count>0){
 					Debug.Log("Obtuvo mas de cero permisos");
 					foreach(Dictionary<string, object> dat1 in permisos){
-						Debug.Log("Permiso: "+(string)dat1["permission"]);
-						Debug.Log("status: "+(string)dat1["status"]);
+						Debug.Log("Permiso: "+dat1["permission"]);
+						Debug.Log("status: "+dat1["status"]);
 
 
 						if("publish_actions"== (string) dat1["permission"] && "granted"== (string) dat1["status"]){

@@ -26,10 +26,10 @@ public class Urna : MonoBehaviour {
 	
 		switch (votosMalos) {
 			case 1:
-				transform.GetChild(0).transform.GetChild(1).gameObject.renderer.material.mainTexture = medioQuemada;
+				transform.GetChild(0).GetChild(1).renderer.material.mainTexture = medioQuemada;
 			break;
 		case 2:
-				transform.GetChild(0).transform.GetChild(1).gameObject.renderer.material.mainTexture = MuyQuemada;
+				transform.GetChild(0).GetChild(1).renderer.material.mainTexture = MuyQuemada;
 			break;
 		case 3:
 			break;
